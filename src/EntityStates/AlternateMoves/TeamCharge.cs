@@ -1,0 +1,39 @@
+using EntityStates.AlternateMoves;
+using RoR2;
+using RoR2.Orbs;
+using R2API.Networking.Interfaces;
+using R2API.Networking;
+using UnityEngine;
+using UnityEngine.Networking;
+using Test_Mod_Laser;
+
+namespace EntityStates.AlternateMoves
+{
+    public class TeamCharge : ExplosiveCharge
+    {
+        /// <summary>
+        /// Same as the parent version, except it sends TeamExplosiveChargeOrb so a different bullet
+        /// visual is used.
+        /// </summary>
+        public override void FireOrbBomb()
+        {
+            if (!NetworkServer.active) return;
+            TeamExplosiveChargeOrb explosiveChargeOrb = new TeamExplosiveChargeOrb();
+            explosiveChargeOrb.damageValue = this.damageStat * this.damageCoefficient;
+            explosiveChargeOrb.isCrit = base.RollCrit();
+            explosiveChargeOrb.damageType = DamageType.SlowOnHit;
+            explosiveChargeOrb.attacker = base.gameObject;
+            explosiveChargeOrb.procCoefficient = 0.3f;
+            HurtBox hurtBox3 = this.trackingTarget;
+            // This posts the target to chat every time it fires, on the server only.
+            RoR2.Chat.AddMessage(this.trackingTarget + " target");
+            if (hurtBox3)
+            {
+                Transform transform = this.childLocator.FindChild("WeaponTip");
+                explosiveChargeOrb.origin = transform.position + Vector3.up;
+                explosiveChargeOrb.target = hurtBox3;
+                OrbManager.instance.AddOrb(explosiveChargeOrb);
+            }
+        }
+    }
+}
