@@ -50,6 +50,12 @@ foreach (SkillSlot slotName in new[] { SkillSlot.Primary, SkillSlot.Secondary, S
         Console.WriteLine($"--- {Language.GetString(variant.skillDef.skillNameToken)}");
         slot.SetBaseSkill(variant.skillDef);
         slot.ExecuteIfReady();
-        Game.Step(6f);
+        // While the enemy carries a charge, the player keeps firing the primary at it.
+        for (int half = 0; half < 12; half++)
+        {
+            if (enemy && (enemy.HasBuff(ATestModLaser.ATestModLaser.tristbombset) || enemy.HasBuff(ATestModLaser.ATestModLaser.tristteambombset)))
+                tristana.skillLocator.primary.ExecuteIfReady();
+            Game.Step(0.5f);
+        }
     }
 }
