@@ -81,7 +81,7 @@ namespace EntityStates.Lannevio
                         crit = base.RollCrit(),
                         damage = this.damageCoefficient * this.damageStat,
                         damageColorIndex = DamageColorIndex.Default,
-                        damageTypeOverride = DamageType.PercentIgniteOnHit,
+                        damageTypeOverride = DamageType.SlowOnHit,
                         force = 0f,
                         owner = base.gameObject,
                         position = this.childLocator.FindChild("WeaponTip").position + Vector3.up,
