@@ -706,11 +706,11 @@ namespace ATestModLaser
                 // instead of waiting for the buff to expire.
                 if (report.victimBody.HasBuff(tristbombset))
                 {
-                    // The bomb component is looked up on the event manager's object here, not on
-                    // the victim, so this removal only affects a component on that object.
-                    if (self.gameObject.GetComponent<TristanaBombComponent>())
+                    // The victim's bomb component goes with this detonation, so its loop stops and
+                    // it cannot set the same charge off again.
+                    if (report.victimBody.gameObject.GetComponent<TristanaBombComponent>())
                     {
-                        UnityEngine.Object.Destroy(self.gameObject.GetComponent<TristanaBombComponent>());
+                        UnityEngine.Object.Destroy(report.victimBody.gameObject.GetComponent<TristanaBombComponent>());
                     }
 
                     AkSoundEngine.PostEvent("StickyBomb_Explode", self.gameObject);
@@ -762,9 +762,9 @@ namespace ATestModLaser
                 // damage, 25% per stack and half a unit of radius per stack.
                 if (report.victimBody.HasBuff(tristteambombset))
                 {
-                    if (self.gameObject.GetComponent<TristanaBombComponent>())
+                    if (report.victimBody.gameObject.GetComponent<TristanaBombComponent>())
                     {
-                        UnityEngine.Object.Destroy(self.gameObject.GetComponent<TristanaBombComponent>());
+                        UnityEngine.Object.Destroy(report.victimBody.gameObject.GetComponent<TristanaBombComponent>());
                     }
                     AkSoundEngine.PostEvent("StickyBomb_Explode", self.gameObject);
                     float numberOfStacks = report.victimBody.GetBuffCount(tristteambombstack);
@@ -898,6 +898,7 @@ namespace ATestModLaser
                                 // crit and credit to use.
                                 self.body.gameObject.AddComponent<TristanaSourceTargeting>();
                                 self.body.gameObject.GetComponent<TristanaSourceTargeting>().source = di.attacker;
+                                self.body.gameObject.AddComponent<TristanaBombComponent>();
                             }
                         }
                     }

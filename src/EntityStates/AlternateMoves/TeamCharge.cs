@@ -21,7 +21,7 @@ namespace EntityStates.AlternateMoves
             TeamExplosiveChargeOrb explosiveChargeOrb = new TeamExplosiveChargeOrb();
             explosiveChargeOrb.damageValue = this.damageStat * this.damageCoefficient;
             explosiveChargeOrb.isCrit = base.RollCrit();
-            explosiveChargeOrb.damageType = DamageType.SlowOnHit;
+            explosiveChargeOrb.damageType = DamageType.Stun1s;
             explosiveChargeOrb.attacker = base.gameObject;
             explosiveChargeOrb.procCoefficient = 0.3f;
             HurtBox hurtBox3 = this.trackingTarget;

@@ -70,7 +70,7 @@ namespace EntityStates.AlternateMoves
             ExplosiveChargeOrb explosiveChargeOrb = new ExplosiveChargeOrb();
             explosiveChargeOrb.damageValue = this.damageStat * this.damageCoefficient;
             explosiveChargeOrb.isCrit = base.RollCrit();
-            explosiveChargeOrb.damageType = DamageType.SlowOnHit;
+            explosiveChargeOrb.damageType = DamageType.Stun1s;
             explosiveChargeOrb.attacker = base.gameObject;
             explosiveChargeOrb.procCoefficient = 0.3f;
 
