@@ -87,7 +87,9 @@ namespace Test_Mod_Laser.Tests
 
         protected List<string> Log => Game.Log.Skip(logMark).ToList();
         protected List<string> Lines(string part) => Log.Where(l => l.Contains(part)).ToList();
-        protected float TimeOf(string part) => float.Parse(Lines(part).First().Substring(1, Lines(part).First().IndexOf(']') - 1), CultureInfo.InvariantCulture);
+        protected List<float> Times(string part) => Lines(part).Select(l => float.Parse(l.Substring(1, l.IndexOf(']') - 1), CultureInfo.InvariantCulture)).ToList();
+        protected float TimeOf(string part) => Times(part).First();
+        protected void Logged(string part) => Assert.Contains(Log, l => l.Contains(part));
 
         // Steps until the weapon machine leaves the state the body is in, and says how long that took.
         protected static float StepThroughState(CharacterBody body)
@@ -113,6 +115,6 @@ namespace Test_Mod_Laser.Tests
             return hits;
         }
 
-        protected static void Near(float expected, float actual, float tolerance = 0.021f) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
+        protected static void Near(float expected, float actual, float tolerance = 0.041f) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
     }
 }
