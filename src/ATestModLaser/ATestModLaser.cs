@@ -831,6 +831,8 @@ namespace ATestModLaser
             // on either side, such as environmental damage.
             if (self != null) if (di.attacker != null) if (self.GetComponent<CharacterBody>() != null) if (di.attacker.GetComponent<CharacterBody>())
                     {
+                        // Read before the Tristana branch clears the marker, for the unstable charge below.
+                        bool chargingHit = di.damageType.HasFlag(DamageType.SlowOnHit);
                         if (di.attacker.GetComponent<CharacterBody>().baseNameToken == "Tristana")
                         {
                             // Only hits with a nonzero proc coefficient add a stack, so non-proc
@@ -858,7 +860,7 @@ namespace ATestModLaser
                         // adds a stack, and only a Tristana charging shot adds the extra one.
                         if (self.body.HasBuff(tristteambombset) && di.procCoefficient > 0)
                         {
-                            if (di.damageType.HasFlag(DamageType.SlowOnHit) && di.attacker.GetComponent<CharacterBody>().baseNameToken == "Tristana")
+                            if (chargingHit && di.attacker.GetComponent<CharacterBody>().baseNameToken == "Tristana")
                             {
                                 di.damageType = DamageType.Generic;
                                 self.body.AddBuff(tristteambombstack);
