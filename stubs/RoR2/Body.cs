@@ -9,12 +9,12 @@ namespace RoR2
 {
     public enum TeamIndex { None = -1, Neutral, Player, Monster }
     public enum HullClassification { Human, Golem, BeetleQueen }
-    public enum DamageColorIndex { Default, Bleed, Heal, Item }
+    public enum DamageColorIndex { Default, Item }
 
     [System.Flags]
     public enum DamageType : uint
     {
-        Generic = 0, NonLethal = 1, SlowOnHit = 2, Stun1s = 4, IgniteOnHit = 8, PercentIgniteOnHit = 16
+        Generic = 0, SlowOnHit = 1, Stun1s = 2, IgniteOnHit = 4, PercentIgniteOnHit = 8
     }
 
     public struct ProcChainMask { }
@@ -63,7 +63,7 @@ namespace RoR2
     public class CharacterBody : MonoBehaviour
     {
         [System.Flags]
-        public enum BodyFlags { None = 0, IgnoreFallDamage = 1, Mechanical = 2, ImmuneToExecutes = 4 }
+        public enum BodyFlags { None = 0, IgnoreFallDamage = 1, ImmuneToExecutes = 2 }
 
         internal static readonly List<CharacterBody> instancesList = new List<CharacterBody>();
 

@@ -154,7 +154,7 @@ namespace RoR2
     // Bullseye hurtboxes of living bodies, filtered by team, distance, angle and excluded object, sorted.
     public class BullseyeSearch
     {
-        public enum SortMode { None, Distance, Angle }
+        public enum SortMode { None, Distance }
 
         public TeamMask teamMaskFilter;
         public Vector3 searchOrigin, searchDirection;
@@ -168,7 +168,6 @@ namespace RoR2
                 && Vector3.Distance(h.transform.position, searchOrigin) <= maxDistanceFilter
                 && Vector3.Angle(searchDirection, h.transform.position - searchOrigin) <= maxAngleFilter).ToList();
             if (sortMode == SortMode.Distance) candidates = candidates.OrderBy(h => Vector3.Distance(h.transform.position, searchOrigin)).ToList();
-            if (sortMode == SortMode.Angle) candidates = candidates.OrderBy(h => Vector3.Angle(searchDirection, h.transform.position - searchOrigin)).ToList();
         }
 
         public void FilterOutGameObject(GameObject gameObject) => candidates.RemoveAll(h => h.healthComponent.gameObject == gameObject);

@@ -200,8 +200,7 @@ namespace RoR2
     {
         public class Node
         {
-            public Node(string name, bool isFolder, Node parent = null) { this.name = name; }
-            public readonly string name;
+            public Node(string name, bool isFolder, Node parent = null) { }
         }
     }
 }

@@ -44,7 +44,12 @@ namespace RoR2
 
         public KinematicCharacterMotor Motor => GetComponent<KinematicCharacterMotor>();
 
-        public void ApplyForce(Vector3 force, bool alwaysApply = false, bool disableAirControlUntilCollision = false) => velocity += force / mass;
+        public void ApplyForce(Vector3 force, bool alwaysApply = false, bool disableAirControlUntilCollision = false)
+        {
+            if (force.sqrMagnitude == 0f) return;
+            velocity += force / mass;
+            Debug.Log(name + " pushed, velocity " + velocity);
+        }
 
         private void Awake()
         {

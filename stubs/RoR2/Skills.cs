@@ -111,8 +111,6 @@ namespace RoR2
             }
             state.FixedUpdate();
         }
-
-        private void Update() => state.Update();
     }
 }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float fixedDeltaTime = 0.02f;
-        public static float deltaTime => fixedDeltaTime;
         public static float fixedTime { get; internal set; }
     }
 

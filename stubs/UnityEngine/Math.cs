@@ -103,7 +103,6 @@ namespace UnityEngine
         public static Color cyan => new Color(0f, 1f, 1f);
         public static Color green => new Color(0f, 1f, 0f);
         public static Color white => new Color(1f, 1f, 1f);
-        public override string ToString() => $"RGBA({r:0.000}, {g:0.000}, {b:0.000}, {a:0.000})";
     }
 
     public struct Color32

@@ -128,8 +128,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; internal set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
