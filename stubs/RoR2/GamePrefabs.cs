@@ -53,12 +53,7 @@ namespace RoR2
         private static GameObject Prefab(string name, params Type[] components)
         {
             var go = new GameObject(name) { prefab = true };
-            foreach (Type type in components)
-            {
-                var component = (Component)Activator.CreateInstance(type);
-                component.gameObject = go;
-                go.components.Add(component);
-            }
+            foreach (Type type in components) go.AddComponent(type);
             return go;
         }
 

@@ -43,11 +43,9 @@ namespace RoR2
         public void SetBaseSkill(SkillDef newSkillDef)
         {
             skillDef = newSkillDef;
-            stateMachine = GetComponents().First(m => m.customName == newSkillDef.activationStateMachineName);
+            stateMachine = gameObject.components.OfType<EntityStateMachine>().First(m => m.customName == newSkillDef.activationStateMachineName);
             if (newSkillDef.fullRestockOnAssign) stock = newSkillDef.baseMaxStock;
         }
-
-        private IEnumerable<EntityStateMachine> GetComponents() => gameObject.components.OfType<EntityStateMachine>();
 
         // Uses stock and puts the skill's state into its machine, if the running state lets it in.
         public bool ExecuteIfReady()

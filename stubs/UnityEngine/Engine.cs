@@ -67,10 +67,7 @@ namespace UnityEngine
             {
                 string[] parts = word.Split(':');
                 Type type = typeof(Object).Assembly.GetTypes().First(t => t.Name == parts[0] && typeof(Component).IsAssignableFrom(t));
-                var component = (Component)Activator.CreateInstance(type);
-                component.gameObject = go;
-                go.components.Add(component);
-                if (component is ChildLocator locator)
+                if (go.AddComponent(type) is ChildLocator locator)
                 {
                     locator.transformPairs = parts[1].Split(',').Select(child =>
                     {

@@ -139,9 +139,11 @@ namespace UnityEngine
         internal GameObject root => transform._parent is null ? this : transform._parent.gameObject.root;
         internal bool inScene => !destroyed && !root.prefab;
 
-        public T AddComponent<T>() where T : Component
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        internal Component AddComponent(Type type)
         {
-            var c = (T)Activator.CreateInstance(typeof(T));
+            var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);
             if (inScene) c.SendMessage("Awake");
