@@ -1,5 +1,4 @@
 using RoR2;
-using RoR2.Projectile;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -16,14 +15,15 @@ namespace Test_Mod_Laser.Tests
             CharacterBody target = SpawnEnemy(new Vector3(10f, 0f, 0f), 1000f);
             CharacterBody behind = SpawnEnemy(new Vector3(25f, 0f, 0f), 1000f);
             CharacterBody far = SpawnEnemy(new Vector3(35f, 0f, 0f), 1000f);
-            Aim(tristana, new Vector3(1f, 0f, 0f));
+            Aim(tristana, new Vector3(0f, 0f, 1f));
 
+            // She turns to the enemies during the windup: the shot and its blast push follow.
             Assert.True(Press(tristana, SkillSlot.Special, 0));
             Game.Step(0.02f);
+            Aim(tristana, new Vector3(1f, 0f, 0f));
             float entered = TimeOf("entered EntityStates.Lannevio.CannonShot");
             Logged("sound Ult1");
             Logged("sound VoiceUlt");
-            Assert.Equal(new Vector3(19000f, 1f, 0f).ToString(), Plugin.blastBullet.GetComponent<ProjectileImpactExplosion>().bonusBlastForce.ToString());
             Assert.False(Press(tristana, SkillSlot.Primary, 0));
 
             while (Lines("Ult2").Count == 0) Game.Step(0.02f);

@@ -47,10 +47,6 @@ namespace EntityStates.Lannevio
 
             base.PlayAnimation("Fullbody, Override", "tristana_ult_fire", "FireUlt.playbackRate", this.duration);
             this.projectilePrefab = ATestModLaser.ATestModLaser.blastBullet;
-            // This writes to the shared projectile prefab, not to one instance, so every later
-            // blastBullet uses the latest aim. The blast push is about 19000 along the aim plus 1
-            // upward.
-            this.projectilePrefab.GetComponent<ProjectileImpactExplosion>().bonusBlastForce = (aimRay.direction * 19000f + Vector3.up);
             AkSoundEngine.PostEvent("Ult1", base.gameObject);
             if (!ATestModLaser.ATestModLaser.tristVoiceConfig.Value)
             {
@@ -80,6 +76,9 @@ namespace EntityStates.Lannevio
                 //bullet part
                 if(base.isAuthority)
                 {
+                    // The shared projectile prefab takes this shot's aim just before it is fired,
+                    // so the blast push is about 19000 along the aim at fire time plus 1 upward.
+                    this.projectilePrefab.GetComponent<ProjectileImpactExplosion>().bonusBlastForce = (aimRay.direction * 19000f + Vector3.up);
                     ProjectileManager.instance.FireProjectile(new FireProjectileInfo
                     {
                         crit = base.RollCrit(),
