@@ -121,6 +121,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Max(float a, float b) => a > b ? a : b;
+        public static float Min(float a, float b) => a < b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     }
 

@@ -115,9 +115,9 @@ namespace EntityStates.AlternateMoves
         {
             base.FixedUpdate();
 
-            // The throw happens at a fixed 0.22s that does not scale with attack speed, and it
-            // only happens once per state.
-            if (base.fixedAge >= 0.22f && !hasThrown && !noThrow)
+            // The throw happens at a fixed 0.22s that does not scale with attack speed, or at the
+            // end of a state that attack speed makes shorter, and it only happens once per state.
+            if (base.fixedAge >= Mathf.Min(0.22f, this.duration) && !hasThrown && !noThrow)
             {
                 hasThrown = true;
                 FireOrbBomb();
