@@ -411,9 +411,8 @@ namespace ATestModLaser
                 list.Add(blastBullet);
             };
 
-            // The shared Commando tracer is recoloured in place, so every user of this prefab sees
-            // the green tint.
-            tracerEffectPrefab = Resources.Load<GameObject>("prefabs/effects/tracers/TracerCommandoDefault");
+            // A copy of the Commando tracer is recoloured, so the game's own tracer keeps its look.
+            tracerEffectPrefab = PrefabAPI.InstantiateClone(Resources.Load<GameObject>("prefabs/effects/tracers/TracerCommandoDefault"), "TracerTristana", false);
 
             Material material = null;
             foreach (LineRenderer lineRenderer in tracerEffectPrefab.GetComponentsInChildren<LineRenderer>())

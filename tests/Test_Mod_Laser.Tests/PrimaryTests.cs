@@ -55,7 +55,7 @@ namespace Test_Mod_Laser.Tests
 
             Near(0.12f, TimeOf("sound ShootAlt") - TimeOf("entered EntityStates.AlternateMoves.ShellAmmo"));
             Assert.Equal(TimeOf("sound ShootAlt"), TimeOf("sound Shoot on"));
-            Assert.Single(Lines("effect TracerCommandoDefault"));
+            Assert.Single(Lines("effect TracerTristana"));
             Assert.Single(Lines("bullet from Tristana hit Enemy"));
             Assert.Equal(80.5f, enemy.healthComponent.health);
             Assert.Equal(0.78039217f, Plugin.tracerEffectPrefab.GetComponentInChildren<LineRenderer>().startColor.g);
