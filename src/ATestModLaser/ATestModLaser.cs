@@ -664,8 +664,8 @@ namespace ATestModLaser
             if (report == null) { return; }
             if (report.attackerBody == null) { return; }
             // Only kills credited to a body whose base name token is "Tristana" get the on-fire
-            // explosion and the charge detonations; every other kill passes straight through to
-            // the original handler.
+            // explosion and the explosive-charge detonation; the unstable charge, which any
+            // attacker stacks, goes off whoever kills its carrier.
             if (report.attackerBody.baseNameToken == "Tristana")
             {
 
@@ -712,7 +712,7 @@ namespace ATestModLaser
                         UnityEngine.Object.Destroy(report.victimBody.gameObject.GetComponent<TristanaBombComponent>());
                     }
 
-                    AkSoundEngine.PostEvent("StickyBomb_Explode", self.gameObject);
+                    AkSoundEngine.PostEvent("StickyBomb_Explode", report.victimBody.gameObject);
                     // The stack count is read before the original death handler runs, while the
                     // victim's buffs are still present.
                     float numberOfStacks = report.victimBody.GetBuffCount(tristbombstack);
@@ -751,55 +751,54 @@ namespace ATestModLaser
                     component.maxTimer = 0;
                     component.damageColorIndex = DamageColorIndex.Item;
                     component.falloffModel = BlastAttack.FalloffModel.Linear;
-                    // Charge blasts are always put on the player team, whatever team the attacker
-                    // is on.
-                    gameObject.GetComponent<TeamFilter>().teamIndex = TeamIndex.Player;
+                    // Charge blasts take the killer's team, like the burn explosion.
+                    gameObject.GetComponent<TeamFilter>().teamIndex = report.attackerTeamIndex;
                     NetworkServer.Spawn(gameObject);
                 }
-
-                // The unstable charge uses half of every explosive-charge figure: 100% base
-                // damage, 25% per stack and half a unit of radius per stack.
-                if (report.victimBody.HasBuff(tristteambombset))
-                {
-                    if (report.victimBody.gameObject.GetComponent<TristanaBombComponent>())
-                    {
-                        UnityEngine.Object.Destroy(report.victimBody.gameObject.GetComponent<TristanaBombComponent>());
-                    }
-                    AkSoundEngine.PostEvent("StickyBomb_Explode", self.gameObject);
-                    float numberOfStacks = report.victimBody.GetBuffCount(tristteambombstack);
-                    Vector3 explodePosition = report.victimBody.corePosition;
-                    float baseDamage = 1f;
-                    float addedDamage = 0.25f;
-                    // For example 6 stacks give a radius of 12 + 0.5 * 6 = 15 and damage of 1 + 6
-                    // * 0.25 = 2.5 times the attacker's damage.
-                    float explosionBaseRadius = 12 + 0.5f * numberOfStacks;
-                    float baseTristDamage = report.damageInfo.attacker.GetComponent<CharacterBody>().damage * baseDamage;
-                    float tristBuffDamage = report.damageInfo.attacker.GetComponent<CharacterBody>().damage * (numberOfStacks * addedDamage);
-
-                    EffectManager.SpawnEffect(Resources.Load<GameObject>("Prefabs/Effects/OmniEffect/OmniExplosionVFXQuick"), new EffectData
-                    {
-                        origin = explodePosition,
-                        scale = explosionBaseRadius,
-                        rotation = Quaternion.identity
-                    }, true);
-                    GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(self.explodeOnDeathPrefab, explodePosition, Quaternion.identity);
-                    DelayBlast component3 = gameObject2.GetComponent<DelayBlast>();
-                    component3.position = explodePosition;
-                    component3.baseDamage = baseTristDamage + tristBuffDamage;
-                    component3.baseForce = 100f;
-                    component3.bonusForce = Vector3.up * 100f;
-                    component3.radius = explosionBaseRadius;
-                    component3.attacker = report.damageInfo.attacker;
-                    component3.inflictor = null;
-                    component3.crit = Util.CheckRoll(report.attackerBody.crit, report.attackerMaster);
-                    component3.maxTimer = 0f;
-                    component3.damageColorIndex = DamageColorIndex.Item;
-                    component3.falloffModel = BlastAttack.FalloffModel.Linear;
-                    gameObject2.GetComponent<TeamFilter>().teamIndex = TeamIndex.Player;
-                    NetworkServer.Spawn(gameObject2);
-                }
-
             }
+
+            // The unstable charge uses half of every explosive-charge figure: 100% base
+            // damage, 25% per stack and half a unit of radius per stack.
+            if (report.victimBody.HasBuff(tristteambombset))
+            {
+                if (report.victimBody.gameObject.GetComponent<TristanaBombComponent>())
+                {
+                    UnityEngine.Object.Destroy(report.victimBody.gameObject.GetComponent<TristanaBombComponent>());
+                }
+                AkSoundEngine.PostEvent("StickyBomb_Explode", report.victimBody.gameObject);
+                float numberOfStacks = report.victimBody.GetBuffCount(tristteambombstack);
+                Vector3 explodePosition = report.victimBody.corePosition;
+                float baseDamage = 1f;
+                float addedDamage = 0.25f;
+                // For example 6 stacks give a radius of 12 + 0.5 * 6 = 15 and damage of 1 + 6
+                // * 0.25 = 2.5 times the attacker's damage.
+                float explosionBaseRadius = 12 + 0.5f * numberOfStacks;
+                float baseTristDamage = report.damageInfo.attacker.GetComponent<CharacterBody>().damage * baseDamage;
+                float tristBuffDamage = report.damageInfo.attacker.GetComponent<CharacterBody>().damage * (numberOfStacks * addedDamage);
+
+                EffectManager.SpawnEffect(Resources.Load<GameObject>("Prefabs/Effects/OmniEffect/OmniExplosionVFXQuick"), new EffectData
+                {
+                    origin = explodePosition,
+                    scale = explosionBaseRadius,
+                    rotation = Quaternion.identity
+                }, true);
+                GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(self.explodeOnDeathPrefab, explodePosition, Quaternion.identity);
+                DelayBlast component3 = gameObject2.GetComponent<DelayBlast>();
+                component3.position = explodePosition;
+                component3.baseDamage = baseTristDamage + tristBuffDamage;
+                component3.baseForce = 100f;
+                component3.bonusForce = Vector3.up * 100f;
+                component3.radius = explosionBaseRadius;
+                component3.attacker = report.damageInfo.attacker;
+                component3.inflictor = null;
+                component3.crit = Util.CheckRoll(report.attackerBody.crit, report.attackerMaster);
+                component3.maxTimer = 0f;
+                component3.damageColorIndex = DamageColorIndex.Item;
+                component3.falloffModel = BlastAttack.FalloffModel.Linear;
+                gameObject2.GetComponent<TeamFilter>().teamIndex = report.attackerTeamIndex;
+                NetworkServer.Spawn(gameObject2);
+            }
+
             // The original handler always runs last, after any extra blasts have been spawned.
             orig.Invoke(self, report);
         }
@@ -899,6 +898,8 @@ namespace ATestModLaser
                                 // crit and credit to use.
                                 self.body.gameObject.AddComponent<TristanaSourceTargeting>();
                                 self.body.gameObject.GetComponent<TristanaSourceTargeting>().source = di.attacker;
+                                self.body.gameObject.GetComponent<TristanaSourceTargeting>().sourceDamage = di.attacker.GetComponent<CharacterBody>().damage;
+                                self.body.gameObject.GetComponent<TristanaSourceTargeting>().sourceTeam = di.attacker.GetComponent<CharacterBody>().teamComponent.teamIndex;
                                 self.body.gameObject.AddComponent<TristanaBombComponent>();
                             }
                         }
@@ -912,6 +913,9 @@ namespace ATestModLaser
             // charge-marker buffs and leaves every other buff alone.
             orig.Invoke(self, bd);
             BuffIndex buffType = bd.buffIndex;
+            // A dead carrier whose bomb component is gone was detonated by OnCharacterDeath, so its
+            // charge running out on the body sets off nothing more.
+            if (!self.healthComponent.alive && !self.gameObject.GetComponent<TristanaBombComponent>()) return;
 
             if (buffType == tristbombset)
             {
@@ -935,8 +939,10 @@ namespace ATestModLaser
                     }
 
                     // The source is the attacker that TakeDamage stored when the charge was
-                    // planted, and it supplies the blast's damage, crit and kill credit.
+                    // planted, and it supplies the blast's damage, crit and kill credit. A source
+                    // that has died or left since gives its damage at planting and no crit.
                     GameObject explodeAttacker = self.gameObject.GetComponent<TristanaSourceTargeting>().source;
+                    float sourceDamage = explodeAttacker ? explodeAttacker.GetComponent<CharacterBody>().damage : self.gameObject.GetComponent<TristanaSourceTargeting>().sourceDamage;
 
                     Vector3 explodePosition = self.corePosition;
                     float baseDamage = 2f;
@@ -944,8 +950,8 @@ namespace ATestModLaser
                     // These figures match the death-triggered detonation in OnCharacterDeath, so
                     // expiry and death give the same blast for the same stacks.
                     float explosionBaseRadius = 12 + 1f * numberOfStacks;
-                    float baseTristDamage = explodeAttacker.GetComponent<CharacterBody>().damage * baseDamage;
-                    float tristBuffDamage = explodeAttacker.GetComponent<CharacterBody>().damage * (numberOfStacks * addedDamage);
+                    float baseTristDamage = sourceDamage * baseDamage;
+                    float tristBuffDamage = sourceDamage * (numberOfStacks * addedDamage);
 
                     EffectManager.SpawnEffect(Resources.Load<GameObject>("Prefabs/Effects/OmniEffect/OmniExplosionVFXQuick"), new EffectData
                     {
@@ -965,11 +971,11 @@ namespace ATestModLaser
                     component.radius = explosionBaseRadius;
                     component.attacker = explodeAttacker;
                     component.inflictor = null;
-                    component.crit = explodeAttacker.GetComponent<CharacterBody>().RollCrit();
+                    component.crit = explodeAttacker && explodeAttacker.GetComponent<CharacterBody>().RollCrit();
                     component.maxTimer = 0;
                     component.damageColorIndex = DamageColorIndex.Item;
                     component.falloffModel = BlastAttack.FalloffModel.Linear;
-                    gameObject.GetComponent<TeamFilter>().teamIndex = TeamIndex.Player;
+                    gameObject.GetComponent<TeamFilter>().teamIndex = self.gameObject.GetComponent<TristanaSourceTargeting>().sourceTeam;
                     NetworkServer.Spawn(gameObject);
                 }
             }
@@ -991,12 +997,13 @@ namespace ATestModLaser
                     }
 
                     GameObject explodeAttacker = self.gameObject.GetComponent<TristanaSourceTargeting>().source;
+                    float sourceDamage = explodeAttacker ? explodeAttacker.GetComponent<CharacterBody>().damage : self.gameObject.GetComponent<TristanaSourceTargeting>().sourceDamage;
                     Vector3 explodePosition = self.corePosition;
                     float baseDamage = 1f;
                     float addedDamage = 0.25f;
                     float explosionBaseRadius = 12 + 0.5f * numberOfStacks;
-                    float baseTristDamage = explodeAttacker.GetComponent<CharacterBody>().damage * baseDamage;
-                    float tristBuffDamage = explodeAttacker.GetComponent<CharacterBody>().damage * (numberOfStacks * addedDamage);
+                    float baseTristDamage = sourceDamage * baseDamage;
+                    float tristBuffDamage = sourceDamage * (numberOfStacks * addedDamage);
 
                     EffectManager.SpawnEffect(Resources.Load<GameObject>("Prefabs/Effects/OmniEffect/OmniExplosionVFXQuick"), new EffectData
                     {
@@ -1013,11 +1020,11 @@ namespace ATestModLaser
                     component3.radius = explosionBaseRadius;
                     component3.attacker = explodeAttacker;
                     component3.inflictor = null;
-                    component3.crit = explodeAttacker.GetComponent<CharacterBody>().RollCrit();
+                    component3.crit = explodeAttacker && explodeAttacker.GetComponent<CharacterBody>().RollCrit();
                     component3.maxTimer = 0f;
                     component3.damageColorIndex = DamageColorIndex.Item;
                     component3.falloffModel = BlastAttack.FalloffModel.Linear;
-                    gameObject2.GetComponent<TeamFilter>().teamIndex = TeamIndex.Player;
+                    gameObject2.GetComponent<TeamFilter>().teamIndex = self.gameObject.GetComponent<TristanaSourceTargeting>().sourceTeam;
                     NetworkServer.Spawn(gameObject2);
                 }
             }

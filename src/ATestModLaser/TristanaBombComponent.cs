@@ -28,14 +28,14 @@ namespace ATestModLaser
 
         /// <summary>
         /// Runs every frame; when the carrier's health reaches zero the buff is removed and the
-        /// sound and pulse are cleaned up.
+        /// component goes, which cleans up the sound and pulse.
         /// </summary>
         public void Update()
         {
             if(charBody.healthComponent.health <= 0)
             {
                 charBody.RemoveBuff(ATestModLaser.tristbombset);
-                OnDestroy();
+                Destroy(this);
             }
         }
         public void OnDestroy()

@@ -15,5 +15,8 @@ namespace ATestModLaser
     public class TristanaSourceTargeting : MonoBehaviour
     {
         public GameObject source;
+        // The source's damage and team when it planted, for a detonation after it has died or left.
+        public float sourceDamage;
+        public TeamIndex sourceTeam;
     }
 }

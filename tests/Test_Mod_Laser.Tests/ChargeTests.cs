@@ -67,6 +67,8 @@ namespace Test_Mod_Laser.Tests
         public void KillingAChargedEnemyDetonatesItOnce()
         {
             Plant(1);
+            // The kill comes shortly before the charge would run out, while the body still lies there.
+            Game.Step(3.2f);
             enemy.healthComponent.TakeDamage(new DamageInfo { damage = 2000f, attacker = tristana.gameObject });
             Assert.False(enemy.GetComponent<ATestModLaser.TristanaBombComponent>());
             Game.Step(2f);
@@ -90,6 +92,71 @@ namespace Test_Mod_Laser.Tests
 
             Game.Step(4f);
             Logged("radius 13.5 damage 22.75 (Linear)");
+        }
+
+        [Fact]
+        public void AnAllysKillDetonatesTheUnstableCharge()
+        {
+            Plant(2);
+            var master = new GameObject("AllyMaster").AddComponent<CharacterMaster>();
+            master.bodyPrefab = Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody");
+            master.teamIndex = TeamIndex.Player;
+            CharacterBody ally = Spawned(master.SpawnBody(new Vector3(0f, 0f, 5f), Quaternion.identity), "Ally");
+            ally.baseDamage = 12f;
+            ally.RecalculateStats();
+            enemy.healthComponent.TakeDamage(new DamageInfo { damage = 2000f, attacker = ally.gameObject });
+            Assert.False(enemy.GetComponent<ATestModLaser.TristanaBombComponent>());
+            Game.Step(2f);
+
+            // The killing hit adds its stack first; the blast takes the killer's damage and team.
+            Assert.Single(Lines("blast at"));
+            Logged("radius 12.5 damage 15 (Linear) hit 0");
+        }
+
+        // A charge whose planter has died or left still goes off, with the planter's damage at planting.
+        [Theory]
+        [InlineData(1, "radius 12 damage 26 (Linear) hit 1")]
+        [InlineData(2, "radius 12 damage 13 (Linear) hit 1")]
+        public void ChargeDetonatesAfterItsPlanterIsGone(int variant, string blast)
+        {
+            Plant(variant);
+            UnityEngine.Object.Destroy(tristana.gameObject);
+            Game.Step(4f);
+
+            Logged(blast);
+            Assert.Equal(0, enemy.GetBuffCount(variant == 1 ? Plugin.tristbombstack : Plugin.tristteambombstack));
+        }
+
+        [Fact]
+        public void DoppelgangersChargeBlastsThePlayerItSticksTo()
+        {
+            CharacterBody doppelganger = SpawnEnemy(Vector3.zero, 1000f);
+            CharacterBody player = SpawnTristana(new Vector3(10f, 0f, 0f));
+            AimAt(doppelganger, player);
+            Game.Step(0.02f);
+            Assert.True(Press(doppelganger, SkillSlot.Secondary, 1));
+            Game.Step(4.8f);
+
+            Logged("radius 12 damage 26 (Linear) hit 1");
+            Assert.Equal(1000f, doppelganger.healthComponent.health);
+            Assert.True(player.healthComponent.health < player.maxHealth - 13f);
+        }
+
+        [Fact]
+        public void HighAttackSpeedStillThrowsTheCharge()
+        {
+            tristana = SpawnTristana(Vector3.zero);
+            enemy = SpawnEnemy(new Vector3(10f, 0f, 0f), 1000f);
+            tristana.baseAttackSpeed = 6f;
+            tristana.RecalculateStats();
+            AimAt(tristana, enemy);
+            Game.Step(0.02f);
+            Assert.True(Press(tristana, SkillSlot.Secondary, 1));
+            Game.Step(0.02f);
+            Near(0.207f, StepThroughState(tristana) + 0.02f);
+            Game.Step(0.6f);
+
+            Assert.True(enemy.HasBuff(Plugin.tristbombset));
         }
 
         [Fact]

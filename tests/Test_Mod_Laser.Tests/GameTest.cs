@@ -60,7 +60,7 @@ namespace Test_Mod_Laser.Tests
             return enemy;
         }
 
-        private CharacterBody Spawned(CharacterBody body, string name)
+        protected CharacterBody Spawned(CharacterBody body, string name)
         {
             body.name = name;
             body.baseCrit = 0f;
