@@ -116,89 +116,89 @@ namespace ATestModLaser
             modelTransform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
             modelTransform.localRotation = Quaternion.identity;
 
-            CharacterDirection component1 = characterPrefab.GetComponent<CharacterDirection>();
-            component1.moveVector = Vector3.zero;
-            component1.targetTransform = modelBase.transform;
-            component1.overrideAnimatorForwardTransform = null;
-            component1.rootMotionAccumulator = null;
-            component1.modelAnimator = model.GetComponentInChildren<Animator>();
-            component1.driveFromRootRotation = false;
-            component1.turnSpeed = 720f;
+            CharacterDirection characterDirection = characterPrefab.GetComponent<CharacterDirection>();
+            characterDirection.moveVector = Vector3.zero;
+            characterDirection.targetTransform = modelBase.transform;
+            characterDirection.overrideAnimatorForwardTransform = null;
+            characterDirection.rootMotionAccumulator = null;
+            characterDirection.modelAnimator = model.GetComponentInChildren<Animator>();
+            characterDirection.driveFromRootRotation = false;
+            characterDirection.turnSpeed = 720f;
 
-            CharacterBody component2 = characterPrefab.GetComponent<CharacterBody>();
+            CharacterBody characterBody = characterPrefab.GetComponent<CharacterBody>();
             // -1 leaves the index unassigned; the body catalog gives the real index when it
             // builds.
-            component2.bodyIndex = -1;
+            characterBody.bodyIndex = -1;
             // The base name token is set to a plain "Tristana" instead of a language token because
             // every hook identifies this character by comparing against this exact string.
-            component2.baseNameToken = "Tristana";
-            component2.subtitleNameToken = "TRISTANA_SUBTITLE";
-            component2.bodyFlags = CharacterBody.BodyFlags.ImmuneToExecutes;
-            component2.rootMotionInMainState = false;
-            component2.mainRootSpeed = 0f;
-            component2.baseMaxHealth = 100f;
-            component2.levelMaxHealth = 24f;
-            component2.baseRegen = 1f;
-            component2.levelRegen = 0.2f;
-            component2.baseMaxShield = 0f;
-            component2.levelMaxShield = 0f;
-            component2.baseMoveSpeed = 7f;
-            component2.levelMoveSpeed = 0f;
-            component2.baseAcceleration = 80f;
-            component2.baseJumpPower = 15f;
-            component2.levelJumpPower = 0f;
-            component2.baseDamage = 13f;
-            component2.levelDamage = 2.4f;
-            component2.baseAttackSpeed = 1f;
-            component2.levelAttackSpeed = 0f;
-            component2.baseCrit = 5f;
-            component2.levelCrit = 0f;
-            component2.baseArmor = 0f;
-            component2.levelArmor = 0f;
-            component2.baseJumpCount = 1;
-            component2.sprintingSpeedMultiplier = 1.45f;
-            component2.wasLucky = false;
-            component2.hideCrosshair = false;
-            component2.aimOriginTransform = aimOrigin.transform;
-            component2.hullClassification = HullClassification.Human;
-            component2.portraitIcon = Assets.charPortrait;
-            component2.isChampion = false;
-            component2.currentVehicle = null;
-            component2.skinIndex = 0U;
+            characterBody.baseNameToken = "Tristana";
+            characterBody.subtitleNameToken = "TRISTANA_SUBTITLE";
+            characterBody.bodyFlags = CharacterBody.BodyFlags.ImmuneToExecutes;
+            characterBody.rootMotionInMainState = false;
+            characterBody.mainRootSpeed = 0f;
+            characterBody.baseMaxHealth = 100f;
+            characterBody.levelMaxHealth = 24f;
+            characterBody.baseRegen = 1f;
+            characterBody.levelRegen = 0.2f;
+            characterBody.baseMaxShield = 0f;
+            characterBody.levelMaxShield = 0f;
+            characterBody.baseMoveSpeed = 7f;
+            characterBody.levelMoveSpeed = 0f;
+            characterBody.baseAcceleration = 80f;
+            characterBody.baseJumpPower = 15f;
+            characterBody.levelJumpPower = 0f;
+            characterBody.baseDamage = 13f;
+            characterBody.levelDamage = 2.4f;
+            characterBody.baseAttackSpeed = 1f;
+            characterBody.levelAttackSpeed = 0f;
+            characterBody.baseCrit = 5f;
+            characterBody.levelCrit = 0f;
+            characterBody.baseArmor = 0f;
+            characterBody.levelArmor = 0f;
+            characterBody.baseJumpCount = 1;
+            characterBody.sprintingSpeedMultiplier = 1.45f;
+            characterBody.wasLucky = false;
+            characterBody.hideCrosshair = false;
+            characterBody.aimOriginTransform = aimOrigin.transform;
+            characterBody.hullClassification = HullClassification.Human;
+            characterBody.portraitIcon = Assets.charPortrait;
+            characterBody.isChampion = false;
+            characterBody.currentVehicle = null;
+            characterBody.skinIndex = 0U;
 
-            CharacterMotor component3 = characterPrefab.GetComponent<CharacterMotor>();
-            component3.walkSpeedPenaltyCoefficient = 1f;
-            component3.characterDirection = component1;
-            component3.muteWalkMotion = false;
-            component3.mass = 100f;
-            component3.airControl = 0.25f;
-            component3.disableAirControlUntilCollision = false;
-            component3.generateParametersOnAwake = true;
+            CharacterMotor characterMotor = characterPrefab.GetComponent<CharacterMotor>();
+            characterMotor.walkSpeedPenaltyCoefficient = 1f;
+            characterMotor.characterDirection = characterDirection;
+            characterMotor.muteWalkMotion = false;
+            characterMotor.mass = 100f;
+            characterMotor.airControl = 0.25f;
+            characterMotor.disableAirControlUntilCollision = false;
+            characterMotor.generateParametersOnAwake = true;
 
-            InputBankTest component4 = characterPrefab.GetComponent<InputBankTest>();
-            component4.moveVector = Vector3.zero;
+            InputBankTest inputBank = characterPrefab.GetComponent<InputBankTest>();
+            inputBank.moveVector = Vector3.zero;
 
-            CameraTargetParams component5 = characterPrefab.GetComponent<CameraTargetParams>();
+            CameraTargetParams cameraTargetParams = characterPrefab.GetComponent<CameraTargetParams>();
             // The camera settings are borrowed from Commando's body.
-            component5.cameraParams = Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<CameraTargetParams>().cameraParams;
-            component5.cameraPivotTransform = null;
-            component5.aimMode = CameraTargetParams.AimType.Standard;
-            component5.recoil = Vector2.zero;
-            component5.idealLocalCameraPos = Vector3.zero;
-            component5.dontRaycastToPivot = false;
+            cameraTargetParams.cameraParams = Resources.Load<GameObject>("Prefabs/CharacterBodies/CommandoBody").GetComponent<CameraTargetParams>().cameraParams;
+            cameraTargetParams.cameraPivotTransform = null;
+            cameraTargetParams.aimMode = CameraTargetParams.AimType.Standard;
+            cameraTargetParams.recoil = Vector2.zero;
+            cameraTargetParams.idealLocalCameraPos = Vector3.zero;
+            cameraTargetParams.dontRaycastToPivot = false;
 
-            ModelLocator component6 = characterPrefab.GetComponent<ModelLocator>();
-            component6.modelTransform = modelTransform;
-            component6.modelBaseTransform = modelBase.transform;
-            component6.dontReleaseModelOnDeath = false;
-            component6.autoUpdateModelTransform = true;
-            component6.dontDetatchFromParent = false;
-            component6.noCorpse = false;
-            component6.normalizeToFloor = false;
-            component6.preserveModel = false;
+            ModelLocator modelLocator = characterPrefab.GetComponent<ModelLocator>();
+            modelLocator.modelTransform = modelTransform;
+            modelLocator.modelBaseTransform = modelBase.transform;
+            modelLocator.dontReleaseModelOnDeath = false;
+            modelLocator.autoUpdateModelTransform = true;
+            modelLocator.dontDetatchFromParent = false;
+            modelLocator.noCorpse = false;
+            modelLocator.normalizeToFloor = false;
+            modelLocator.preserveModel = false;
             ChildLocator component7 = model.GetComponent<ChildLocator>();
             CharacterModel characterModel = model.AddComponent<CharacterModel>();
-            characterModel.body = component2;
+            characterModel.body = characterBody;
             characterModel.baseRendererInfos = new CharacterModel.RendererInfo[]
             {
                 new CharacterModel.RendererInfo
@@ -222,85 +222,85 @@ namespace ATestModLaser
             teamComponent.hideAllyCardDisplay = false;
             teamComponent.teamIndex = TeamIndex.None;
 
-            HealthComponent component8 = characterPrefab.GetComponent<HealthComponent>();
-            component8.health = 90f;
-            component8.shield = 0f;
-            component8.barrier = 0f;
-            component8.magnetiCharge = 0f;
-            component8.body = null;
-            component8.dontShowHealthbar = false;
-            component8.globalDeathEventChanceCoefficient = 1f;
+            HealthComponent healthComponent = characterPrefab.GetComponent<HealthComponent>();
+            healthComponent.health = 90f;
+            healthComponent.shield = 0f;
+            healthComponent.barrier = 0f;
+            healthComponent.magnetiCharge = 0f;
+            healthComponent.body = null;
+            healthComponent.dontShowHealthbar = false;
+            healthComponent.globalDeathEventChanceCoefficient = 1f;
 
             characterPrefab.GetComponent<Interactor>().maxInteractionDistance = 3f;
             characterPrefab.GetComponent<InteractionDriver>().highlightInteractor = true;
 
-            CharacterDeathBehavior component9 = characterPrefab.GetComponent<CharacterDeathBehavior>();
+            CharacterDeathBehavior characterDeathBehavior = characterPrefab.GetComponent<CharacterDeathBehavior>();
 
 
 
-            component9.deathStateMachine = characterPrefab.GetComponent<EntityStateMachine>();
+            characterDeathBehavior.deathStateMachine = characterPrefab.GetComponent<EntityStateMachine>();
             // On death the body enters the game's generic death state through its main state
             // machine.
-            component9.deathState = new SerializableEntityStateType(typeof(GenericCharacterDeath));
+            characterDeathBehavior.deathState = new SerializableEntityStateType(typeof(GenericCharacterDeath));
 
-            SfxLocator component10 = characterPrefab.GetComponent<SfxLocator>();
-            component10.deathSound = "Play_ui_player_death";
-            component10.barkSound = "";
-            component10.openSound = "";
-            component10.landingSound = "Play_char_land";
-            component10.fallDamageSound = "Play_char_land_fall_damage";
-            component10.aliveLoopStart = "";
-            component10.aliveLoopStop = "";
+            SfxLocator sfxLocator = characterPrefab.GetComponent<SfxLocator>();
+            sfxLocator.deathSound = "Play_ui_player_death";
+            sfxLocator.barkSound = "";
+            sfxLocator.openSound = "";
+            sfxLocator.landingSound = "Play_char_land";
+            sfxLocator.fallDamageSound = "Play_char_land_fall_damage";
+            sfxLocator.aliveLoopStart = "";
+            sfxLocator.aliveLoopStop = "";
 
-            Rigidbody component11 = characterPrefab.GetComponent<Rigidbody>();
-            component11.mass = 100f;
-            component11.drag = 0f;
-            component11.angularDrag = 0f;
-            component11.useGravity = false;
-            component11.isKinematic = true;
-            component11.interpolation = RigidbodyInterpolation.None;
-            component11.collisionDetectionMode = CollisionDetectionMode.Discrete;
-            component11.constraints = RigidbodyConstraints.None;
+            Rigidbody rigidbody = characterPrefab.GetComponent<Rigidbody>();
+            rigidbody.mass = 100f;
+            rigidbody.drag = 0f;
+            rigidbody.angularDrag = 0f;
+            rigidbody.useGravity = false;
+            rigidbody.isKinematic = true;
+            rigidbody.interpolation = RigidbodyInterpolation.None;
+            rigidbody.collisionDetectionMode = CollisionDetectionMode.Discrete;
+            rigidbody.constraints = RigidbodyConstraints.None;
 
-            CapsuleCollider component12 = characterPrefab.GetComponent<CapsuleCollider>();
-            component12.isTrigger = false;
-            component12.material = null;
-            component12.center = new Vector3(0f, 0f, 0f);
-            component12.radius = 0.5f;
-            component12.height = 1.82f;
-            component12.direction = 1;
+            CapsuleCollider capsuleCollider = characterPrefab.GetComponent<CapsuleCollider>();
+            capsuleCollider.isTrigger = false;
+            capsuleCollider.material = null;
+            capsuleCollider.center = new Vector3(0f, 0f, 0f);
+            capsuleCollider.radius = 0.5f;
+            capsuleCollider.height = 1.82f;
+            capsuleCollider.direction = 1;
 
-            KinematicCharacterMotor component13 = characterPrefab.GetComponent<KinematicCharacterMotor>();
-            component13.CharacterController = component3;
-            component13.Capsule = component12;
-            component13.Rigidbody = component11;
-            component12.radius = 0.5f;
-            component12.height = 1.82f;
-            component12.center = new Vector3(0f, 0f, 0f);
-            component12.material = null;
-            component13.DetectDiscreteCollisions = false;
-            component13.GroundDetectionExtraDistance = 0f;
-            component13.MaxStepHeight = 0.2f;
-            component13.MinRequiredStepDepth = 0.1f;
-            component13.MaxStableSlopeAngle = 55f;
-            component13.MaxStableDistanceFromLedge = 0.5f;
-            component13.PreventSnappingOnLedges = false;
-            component13.MaxStableDenivelationAngle = 55f;
-            component13.RigidbodyInteractionType = RigidbodyInteractionType.None;
-            component13.PreserveAttachedRigidbodyMomentum = true;
-            component13.HasPlanarConstraint = false;
-            component13.PlanarConstraintAxis = Vector3.up;
-            component13.StepHandling = StepHandlingMethod.None;
-            component13.LedgeHandling = true;
-            component13.InteractiveRigidbodyHandling = true;
-            component13.SafeMovement = false;
+            KinematicCharacterMotor kinematicCharacterMotor = characterPrefab.GetComponent<KinematicCharacterMotor>();
+            kinematicCharacterMotor.CharacterController = characterMotor;
+            kinematicCharacterMotor.Capsule = capsuleCollider;
+            kinematicCharacterMotor.Rigidbody = rigidbody;
+            capsuleCollider.radius = 0.5f;
+            capsuleCollider.height = 1.82f;
+            capsuleCollider.center = new Vector3(0f, 0f, 0f);
+            capsuleCollider.material = null;
+            kinematicCharacterMotor.DetectDiscreteCollisions = false;
+            kinematicCharacterMotor.GroundDetectionExtraDistance = 0f;
+            kinematicCharacterMotor.MaxStepHeight = 0.2f;
+            kinematicCharacterMotor.MinRequiredStepDepth = 0.1f;
+            kinematicCharacterMotor.MaxStableSlopeAngle = 55f;
+            kinematicCharacterMotor.MaxStableDistanceFromLedge = 0.5f;
+            kinematicCharacterMotor.PreventSnappingOnLedges = false;
+            kinematicCharacterMotor.MaxStableDenivelationAngle = 55f;
+            kinematicCharacterMotor.RigidbodyInteractionType = RigidbodyInteractionType.None;
+            kinematicCharacterMotor.PreserveAttachedRigidbodyMomentum = true;
+            kinematicCharacterMotor.HasPlanarConstraint = false;
+            kinematicCharacterMotor.PlanarConstraintAxis = Vector3.up;
+            kinematicCharacterMotor.StepHandling = StepHandlingMethod.None;
+            kinematicCharacterMotor.LedgeHandling = true;
+            kinematicCharacterMotor.InteractiveRigidbodyHandling = true;
+            kinematicCharacterMotor.SafeMovement = false;
 
             HurtBoxGroup hurtBoxGroup = model.AddComponent<HurtBoxGroup>();
             // The hurt box is placed on the model's first child CapsuleCollider and moved to the
             // precise entity layer so hit detection finds it.
             HurtBox hurtBox = model.GetComponentInChildren<CapsuleCollider>().gameObject.AddComponent<HurtBox>();
             hurtBox.gameObject.layer = LayerIndex.entityPrecise.intVal;
-            hurtBox.healthComponent = component8;
+            hurtBox.healthComponent = healthComponent;
             hurtBox.isBullseye = true;
             hurtBox.damageModifier = HurtBox.DamageModifier.Normal;
             hurtBox.hurtBoxGroup = hurtBoxGroup;
@@ -326,8 +326,8 @@ namespace ATestModLaser
             ragdollController.componentsToDisableOnRagdoll = null;
 
             AimAnimator aimAnimator = model.AddComponent<AimAnimator>();
-            aimAnimator.inputBank = component4;
-            aimAnimator.directionComponent = component1;
+            aimAnimator.inputBank = inputBank;
+            aimAnimator.directionComponent = characterDirection;
             aimAnimator.pitchRangeMax = 55f;
             aimAnimator.pitchRangeMin = -50f;
             aimAnimator.yawRangeMin = -44f;
