@@ -78,8 +78,7 @@ namespace ATestModLaser
             UnityEngine.Object.Destroy(main.transform.Find("ModelBase").gameObject);
             UnityEngine.Object.Destroy(main.transform.Find("CameraPivot").gameObject);
             UnityEngine.Object.Destroy(main.transform.Find("AimOrigin").gameObject);
-            GameObject model = Assets.MainAssetBundle.LoadAsset<GameObject>("mdlTristana");
-            return model;
+            return Assets.MainAssetBundle.LoadAsset<GameObject>("mdlTristana");
         }
 
         internal static void CreatePrefab()
@@ -196,7 +195,6 @@ namespace ATestModLaser
             modelLocator.noCorpse = false;
             modelLocator.normalizeToFloor = false;
             modelLocator.preserveModel = false;
-            ChildLocator component7 = model.GetComponent<ChildLocator>();
             CharacterModel characterModel = model.AddComponent<CharacterModel>();
             characterModel.body = characterBody;
             characterModel.baseRendererInfos = new CharacterModel.RendererInfo[]
@@ -215,9 +213,7 @@ namespace ATestModLaser
             characterModel.invisibilityCount = 0;
             characterModel.temporaryOverlays = new List<TemporaryOverlay>();
 
-            TeamComponent teamComponent = null;
-            if (characterPrefab.GetComponent<TeamComponent>() != null) teamComponent = characterPrefab.GetComponent<TeamComponent>();
-            else teamComponent = characterPrefab.GetComponent<TeamComponent>();
+            TeamComponent teamComponent = characterPrefab.GetComponent<TeamComponent>();
 
             teamComponent.hideAllyCardDisplay = false;
             teamComponent.teamIndex = TeamIndex.None;
@@ -513,14 +509,10 @@ namespace ATestModLaser
 
         private void SkinSetup()
         {
-            GameObject model = characterPrefab;
-
-            GameObject modelGameObject = model.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
+            GameObject modelGameObject = characterPrefab.GetComponentInChildren<ModelLocator>().modelTransform.gameObject;
             CharacterModel characterModel = modelGameObject.GetComponent<CharacterModel>();
 
-            // The earlier controller check is kept but not used; a fresh controller is always
-            // added.
-            bool hasSkins = modelGameObject.GetComponent<ModelSkinController>();
+            // A fresh skin controller is always added to the model.
             ModelSkinController skinController = modelGameObject.AddComponent<ModelSkinController>();
 
             // The renderer is read by reflection; when it is unset, the first skinned renderer in
@@ -576,7 +568,6 @@ namespace ATestModLaser
             // with the model.
             CharacterModel.RendererInfo[] dupArray = new CharacterModel.RendererInfo[defaultRendererinfos.Length];
             defaultRendererinfos.CopyTo(dupArray, 0);
-            var DefaultMat = dupArray[0].defaultMaterial;
 
             defaultSkin.RendererInfos = dupArray;
             defaultSkin.MinionSkinReplacements = new SkinDef.MinionSkinReplacement[0];

@@ -24,14 +24,12 @@ namespace EntityStates.AlternateMoves
             explosiveChargeOrb.damageType = DamageType.Stun1s;
             explosiveChargeOrb.attacker = base.gameObject;
             explosiveChargeOrb.procCoefficient = 0.3f;
-            HurtBox hurtBox3 = this.trackingTarget;
             // This posts the target to chat every time it fires, on the server only.
             RoR2.Chat.AddMessage(this.trackingTarget + " target");
-            if (hurtBox3)
+            if (this.trackingTarget)
             {
-                Transform transform = this.childLocator.FindChild("WeaponTip");
-                explosiveChargeOrb.origin = transform.position + Vector3.up;
-                explosiveChargeOrb.target = hurtBox3;
+                explosiveChargeOrb.origin = this.childLocator.FindChild("WeaponTip").position + Vector3.up;
+                explosiveChargeOrb.target = this.trackingTarget;
                 OrbManager.instance.AddOrb(explosiveChargeOrb);
             }
         }

@@ -74,12 +74,10 @@ namespace EntityStates.AlternateMoves
             explosiveChargeOrb.attacker = base.gameObject;
             explosiveChargeOrb.procCoefficient = 0.3f;
 
-            HurtBox hurtBox3 = this.trackingTarget;
-            if (hurtBox3)
+            if (this.trackingTarget)
             {
-                Transform transform = this.childLocator.FindChild("WeaponTip");
-                explosiveChargeOrb.origin = transform.position + Vector3.up;
-                explosiveChargeOrb.target = hurtBox3;
+                explosiveChargeOrb.origin = this.childLocator.FindChild("WeaponTip").position + Vector3.up;
+                explosiveChargeOrb.target = this.trackingTarget;
 
                 //unsichtbares netzwerk zeug
                 OrbManager.instance.AddOrb(explosiveChargeOrb);
