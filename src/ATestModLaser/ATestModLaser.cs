@@ -589,7 +589,7 @@ namespace ATestModLaser
                 eliteIndex = EliteIndex.None,
                 iconPath = "textures/bufficons/texBuffFullCritIcon",
                 isDebuff = false,
-                name = ("TristanaAttackSpeedBuff")
+                name = "TristanaAttackSpeedBuff"
             };
             attackSpeedBuff = BuffAPI.Add(new CustomBuff(tristAttackSpeedBuff));
 
@@ -600,7 +600,7 @@ namespace ATestModLaser
                 eliteIndex = EliteIndex.None,
                 iconPath = "@ATestModLaser:Assets/ExampleSurvivor/TristanaAssets/TristBuffBomb1.png",
                 isDebuff = true,
-                name = ("Explosive Charge DeBuff"),
+                name = "Explosive Charge DeBuff",
             };
             tristbombset = BuffAPI.Add(new CustomBuff(tristChargeBuff));
 
@@ -611,7 +611,7 @@ namespace ATestModLaser
                 eliteIndex = EliteIndex.None,
                 iconPath = "@ATestModLaser:Assets/ExampleSurvivor/TristanaAssets/TristBuffBomb2.png",
                 isDebuff = true,
-                name = ("Explosive Charge Counter"),
+                name = "Explosive Charge Counter",
             };
             tristbombstack = BuffAPI.Add(new CustomBuff(tristChargeCounter));
 
@@ -622,7 +622,7 @@ namespace ATestModLaser
                 eliteIndex = EliteIndex.None,
                 iconPath = "@ATestModLaser:Assets/ExampleSurvivor/TristanaAssets/TristBuffBomb1.png",
                 isDebuff = true,
-                name = ("Unstable Charge DeBuff"),
+                name = "Unstable Charge DeBuff",
             };
             tristteambombset = BuffAPI.Add(new CustomBuff(tristTeamBomb));
 
@@ -633,7 +633,7 @@ namespace ATestModLaser
                 eliteIndex = EliteIndex.None,
                 iconPath = "@ATestModLaser:Assets/ExampleSurvivor/TristanaAssets/TristBuffBomb2.png",
                 isDebuff = true,
-                name = ("Unstable Charge Counter"),
+                name = "Unstable Charge Counter",
             };
             tristteambombstack = BuffAPI.Add(new CustomBuff(tristteambombcounter));
         }
