@@ -37,11 +37,11 @@ namespace EntityStates.AlternateMoves
 				// along that direction plus a forward push of 10. This is a lower, shorter leap
 				// than RocketJunp.
 				aimDirection.y = Mathf.Max(aimDirection.y, ChargeJunp.minimumY);
-				Vector3 vector = aimDirection.normalized * ChargeJunp.aimVelocity * 7f;
-				Vector3 b = Vector3.up * ChargeJunp.upwardVelocity;
-				Vector3 vector2 = new Vector3(aimDirection.x, 0f, aimDirection.z).normalized * ChargeJunp.forwardVelocity;
+				Vector3 aimPush = aimDirection.normalized * ChargeJunp.aimVelocity * 7f;
+				Vector3 upwardPush = Vector3.up * ChargeJunp.upwardVelocity;
+				Vector3 forwardPush = new Vector3(aimDirection.x, 0f, aimDirection.z).normalized * ChargeJunp.forwardVelocity;
 				base.characterMotor.Motor.ForceUnground();
-				base.characterMotor.velocity = vector + b + vector2;
+				base.characterMotor.velocity = aimPush + upwardPush + forwardPush;
 				this.isCritAuthority = base.RollCrit();
 			}
 

@@ -38,15 +38,15 @@ namespace EntityStates.Lannevio
 				// and normalizing makes the jump mostly upward. For a level aim (1,0,0): (1,4,0)
 				// normalized is about (0.24,0.97,0), times 35 gives about (8.5,34,0).
 				aimDirection.y = Mathf.Max(aimDirection.y, RocketJunp.minimumY);
-				Vector3 a = aimDirection.normalized * RocketJunp.aimVelocity * 7f;
-				Vector3 b = Vector3.up * RocketJunp.upwardVelocity;
+				Vector3 aimPush = aimDirection.normalized * RocketJunp.aimVelocity * 7f;
+				Vector3 upwardPush = Vector3.up * RocketJunp.upwardVelocity;
 				// Horizontal push follows the aim's flat heading. Aiming straight up makes this a
 				// zero vector, so the leap gets no forward push.
-				Vector3 b2 = new Vector3(aimDirection.x, 0f, aimDirection.z).normalized * RocketJunp.forwardVelocity;
+				Vector3 forwardPush = new Vector3(aimDirection.x, 0f, aimDirection.z).normalized * RocketJunp.forwardVelocity;
 				base.characterMotor.Motor.ForceUnground();
 				// Velocity is assigned, not added, so any speed the character had before the leap
 				// is dropped.
-				base.characterMotor.velocity = a + b + b2;
+				base.characterMotor.velocity = aimPush + upwardPush + forwardPush;
 
 				// Crit is rolled once at launch and reused for the landing blast.
 				this.isCritAuthority = base.RollCrit();
